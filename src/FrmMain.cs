@@ -66,7 +66,7 @@ namespace WelneZa
             using (dlgAbout dlg = new dlgAbout())
             {
                 dlg.Text = vixCore.DB_GetGuiStr(1211);
-                dlg.lblVersion.Text = vixCore.DB_GetGuiStr(1212) + " " + Application.ProductVersion;
+                dlg.lblVersion.Text = vixCore.DB_GetGuiStr(1212) + " " + typeof(VixCore).Assembly.GetName().Version;
                 dlg.ShowDialog(this);
             }
         }
