@@ -29,25 +29,28 @@ namespace WelneZa
 
         /// <summary>
         /// MotorParams is filled by I_FindMotorStr; with 7 or 8 fields the index is read, otherwise
-        /// the default applies. A field that does not parse yields 0, not the default, because
-        /// TryParse overwrites n.
+        /// the default applies. The field is parsed into a temporary, so a field that does not
+        /// parse also keeps the default instead of giving 0.
         /// </summary>
         public int CFG_MOTOR_MaxSpeed()
         {
             int n = 3000;
-            if (MotorParams.Length > 5) int.TryParse(MotorParams[3], out n);
+            int v;
+            if (MotorParams.Length > 5 && int.TryParse(MotorParams[3], out v)) n = v;
             return n;
         }
         public int CFG_MOTOR_Resolution()
         {
             int n = 1000;
-            if (MotorParams.Length > 5) int.TryParse(MotorParams[2], out n);
+            int v;
+            if (MotorParams.Length > 5 && int.TryParse(MotorParams[2], out v)) n = v;
             return n;
         }
         public int CFG_MOTOR_3rdHarmonic()
         {
             int n = 1000;
-            if (MotorParams.Length > 5) int.TryParse(MotorParams[4], out n);
+            int v;
+            if (MotorParams.Length > 5 && int.TryParse(MotorParams[4], out v)) n = v;
             return n;
         }
 
@@ -682,7 +685,7 @@ namespace WelneZa
                             }
                             else if (I_FindStrLine("T", pps, pps + 4, out ln, out pps)) 
                             {
-                                vixCore.DriveModel.CFG_SeqTab[1, n].time = (int)(CVT_StringToDouble(ln) * 1000);
+                                vixCore.DriveModel.CFG_SeqTab[1, n].time = (int)Math.Round(CVT_StringToDouble(ln) * 1000);
                                 vixCore.DriveModel.CFG_SeqTab[1, n].SequenzMode = 0;
                             }
                         }
@@ -735,7 +738,7 @@ namespace WelneZa
                             }
                             else if (I_FindStrLine("T", pps, pps + 4, out ln, out pps))
                             {
-                                vixCore.DriveModel.CFG_SeqTab[2, n].time = (int)(CVT_StringToDouble(ln) * 1000);
+                                vixCore.DriveModel.CFG_SeqTab[2, n].time = (int)Math.Round(CVT_StringToDouble(ln) * 1000);
                                 vixCore.DriveModel.CFG_SeqTab[2, n].SequenzMode = 0;
                             }
                         }

@@ -99,6 +99,7 @@ namespace WelneZa
             this.tree.Size = new System.Drawing.Size(678, 177);
             this.tree.TabIndex = 3;
             this.tree.DoubleClick += new System.EventHandler(this.tree_DoubleClick);
+            this.tree.KeyDown += new System.Windows.Forms.KeyEventHandler(this.tree_KeyDown);
             // 
             // btnSel
             // 
