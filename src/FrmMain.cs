@@ -48,6 +48,10 @@ namespace WelneZa
 
         private void mnuMovement_Click(object sender, EventArgs e)
         {
+            // Asked before the switch: when Drive Setup shows itself again from its VisibleChanged
+            // in the middle of the switch, the dock panel ends with neither window shown.
+            if (vixCore.frmDeviceSettings.Visible && !vixCore.ONLINE_UserWantsToLeaveOnlineWindow())
+                return;
             vixCore.frmMovement.Show(dockPanel);
             vixCore.frmMovement.GUI_BuildForm();
         }

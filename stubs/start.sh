@@ -5,7 +5,8 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 port="${PORT:-5020}"
 
-dotnet build WelneZa.sln -v q -nologo
+dotnet build src/WelneZa.csproj -v q -nologo
+dotnet build stubs/DriveStandIn/DriveStandIn.csproj -v q -nologo
 mono stubs/DriveStandIn/bin/Debug/net48/DriveStandIn.exe "$port" "$PWD/drive-program.txt" &
 drive=$!
 trap 'kill $drive' EXIT
