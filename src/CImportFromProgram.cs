@@ -150,7 +150,7 @@ namespace WelneZa
             try
             {
                 s = s.Replace('.', vixCore.DriveModel.ci.NumberFormat.NumberDecimalSeparator[0]);
-                d = double.Parse(s);
+                d = double.Parse(s, vixCore.DriveModel.ci);
             }
             catch
             {

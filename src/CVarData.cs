@@ -101,8 +101,10 @@ namespace WelneZa
             if (!HasValidRange)
                 return true;
 
-            // Text that does not parse becomes 0, so it passes whenever 0 lies inside the range.
-            double dT = CVT_StringToDouble(value);
+            // Text that does not parse is out of range, even where 0 lies inside it.
+            double dT;
+            if (!double.TryParse(value, out dT))
+                return false;
 
             if (dMinValue > dT)
                 return false;

@@ -359,13 +359,14 @@ namespace WelneZa
 		private void rbtnSequence1_CheckedChanged(object sender, EventArgs e)
 		{
 			// Only this radio button is wired, but CheckedChanged fires on both check and uncheck,
-			// so switching to sequence 2 also rebuilds.
-			GUI_BuildSequenceMode();
+			// so switching to sequence 2 also rebuilds, with the limit flags and hints.
+			GUI_BuildForm();
 		}
 
 		private void chkEndless_CheckedChanged(object sender, EventArgs e)
 		{
-			int sequence = this.GUI_GetSelectedSequence();
+			// The A/B view shows sequence 1 whatever the hidden sequence buttons hold.
+			int sequence = MotionMode == 3 ? 1 : this.GUI_GetSelectedSequence();
 
 			int mode = 0;
 			if (chkEndless.Checked) mode = 1;

@@ -98,7 +98,7 @@ namespace WelneZa
 
 
         /// <summary>
-        /// Unparsable text counts as 0 safety.
+        /// Unparsable text counts as -1, below the lower limit 0, so CalcTravel refuses it.
         /// </summary>
         private int GUI_GetSafety()
         {
@@ -108,7 +108,7 @@ namespace WelneZa
             }
             catch
             {
-                return 0;
+                return -1;
             } 
         }
 
@@ -161,7 +161,7 @@ namespace WelneZa
             Boolean valid = true;
 
             // Only the order stroke is checked against its stored range here. The safety value is
-            // limited only through the travel check below.
+            // limited by its lower limit 0 and by the travel check below.
             if (vd1.dMinValue > bh || vd1.dMaxValue < bh)
             {
                 valid = false;
@@ -177,7 +177,7 @@ namespace WelneZa
             }
 
 
-            if (vw > 0)
+            if (vw > 0 && es >= 0)
             {
                 this.lblHint3.BackColor = Color.LightGreen;
             }

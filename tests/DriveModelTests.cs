@@ -49,6 +49,7 @@ namespace WelneZa.Tests
             Assert.Equal("150", vd.OldValue);
             Assert.Equal("mm/s", m.CFG_GetVarUnitStr(601));
             Assert.False(vd.ValidRangeOK("10001"));
+            Assert.False(m.CFG_GetVarDataFromDB(902).ValidRangeOK("abc"));   // range 0..3000
             Assert.True(m.CFG_GetVarDataFromDB(803).DataTypeIsBool);
             Assert.Throws<FormatException>(() => m.USERUNIT_MM_SetValueStr("ten"));
         }

@@ -105,7 +105,7 @@ namespace WelneZa.Tests
             TreeView tree = vixCore.pnlActuator.tree;
             tree.SelectedNode = vixCore.TREE_FindNode(tree.Nodes, 403);
 
-            bool okOffOutOfRange = true, okOffNoTravel = true;
+            bool okOffOutOfRange = true, okOffNoTravel = true, okOffNegative = true, okOffNoNumber = true;
             UI.WhenOpen<dlgInput2>(d =>
             {
                 Find<TextBox>(d, "edtOrderstroke").Text = "20";      // below 50
@@ -114,6 +114,10 @@ namespace WelneZa.Tests
                 Find<TextBox>(d, "edtSafety").Text = "50";           // travel 0
                 okOffNoTravel = !d.btnOK.Enabled;
                 Find<TextBox>(d, "edtOrderstroke").Text = "800";
+                Find<TextBox>(d, "edtSafety").Text = "-20";
+                okOffNegative = !d.btnOK.Enabled;
+                Find<TextBox>(d, "edtSafety").Text = "abc";
+                okOffNoNumber = !d.btnOK.Enabled;
                 Find<TextBox>(d, "edtSafety").Text = "25";
                 d.btnOK.PerformClick();
             });
@@ -121,6 +125,8 @@ namespace WelneZa.Tests
 
             Assert.True(okOffOutOfRange);
             Assert.True(okOffNoTravel);
+            Assert.True(okOffNegative);
+            Assert.True(okOffNoNumber);
             Assert.Equal(new[] { "800", "25" }, new[] { 403, 404 }.Select(vixCore.DriveModel.CFG_GetVarValueStr));
             Assert.Equal(new[] { "Order stroke: 800 mm", "Safety distance: 25 mm" },
                 tree.Nodes.Cast<TreeNode>().Skip(2).Select(n => n.Text));
@@ -199,6 +205,13 @@ namespace WelneZa.Tests
             seq1.Checked = true;
             Assert.True(frm.chkEndless.Checked);
             Assert.Equal("0 ms", lv.Items[1].SubItems[6].Text);
+
+            // A/B mode shows sequence 1's setting, also while sequence 2 was the last one chosen.
+            seq2.Checked = true;
+            vixCore.DriveModel.MOTIONMODE_SetNewType(3);
+            frm.GUI_BuildForm();
+            frm.chkEndless.Checked = false;
+            Assert.Equal(new[] { 0, 0 }, new[] { vixCore.DriveModel.SEQTAB_GetMode(1), vixCore.DriveModel.SEQTAB_GetMode(2) });
         }
 
         private static void Valid(dlgEditMovement d)
