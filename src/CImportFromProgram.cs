@@ -64,8 +64,8 @@ namespace WelneZa
 
         public int ErrorCode;
 
-        public int CFG_SEGTAB_Mode1 = 0;
-        public int CFG_SEGTAB_Mode2 = 0;
+        public int CFG_SEQTAB_Mode1 = 0;
+        public int CFG_SEQTAB_Mode2 = 0;
 
         public int CFG_MotorStandbyCurrent_MS(int defvalue) { return I_FindVar("MS", defvalue); }
         public int CFG_InPositionSettlingTime_IT(int defvalue) { return I_FindVar("IT", defvalue); }
@@ -73,10 +73,7 @@ namespace WelneZa
         public int CFG_PeakCurrent_PC(int defvalue) { return I_FindVar("PC", defvalue); }
         public int CFG_MotorTrakingLimit_TL(int defvalue) { return I_FindVar("TL", defvalue); }
         public int CFG_IntegralMode_IM(int defvalue) { return I_FindVar("IM", defvalue); }
-        /// <summary>
-        /// The program variable searched is IA, not IW.
-        /// </summary>
-        public int CFG_IntegralWindow_IW(int defvalue) { return I_FindVar("IA", defvalue); }
+        public int CFG_IntegralWindow_IA(int defvalue) { return I_FindVar("IA", defvalue); }
 
         public double CFG_HomingSpeedUL() { return CVT_StringToDouble(HomeParams[2]); }
         public double CFG_HomingAccDecc() { return CVT_StringToDouble(HomeParams[3]); }
@@ -226,7 +223,7 @@ namespace WelneZa
                 vixCore.DriveModel.CFG_SetVarValueStr(106, CFG_PeakCurrent_PC(vixCore.DriveModel.CFG_MotorPeakCurrent).ToString());
                 vixCore.DriveModel.CFG_SetVarValueStr(107, CFG_MotorTrakingLimit_TL(vixCore.DriveModel.CFG_MotorTrakingLimit).ToString());
                 vixCore.DriveModel.CFG_SetVarValueStr(706, CFG_IntegralMode_IM(vixCore.DriveModel.CFG_IntegralMode).ToString());
-                vixCore.DriveModel.CFG_SetVarValueStr(707, CFG_IntegralWindow_IW(vixCore.DriveModel.CFG_IntegralWindow).ToString());
+                vixCore.DriveModel.CFG_SetVarValueStr(707, CFG_IntegralWindow_IA(vixCore.DriveModel.CFG_IntegralWindow).ToString());
             }
             else
             {
@@ -262,8 +259,8 @@ namespace WelneZa
             vixCore.DriveModel.CFG_DefaultAcceleration = CFG_DefaultAcceleration;
             // These modes come from the metadata; in sequence motion mode I_ImportMovements sets
             // them again from whether each sequence loops, so that result wins.
-            vixCore.DriveModel.SEQTAB_SetMode(1, CFG_SEGTAB_Mode1);
-            vixCore.DriveModel.SEQTAB_SetMode(2, CFG_SEGTAB_Mode2);
+            vixCore.DriveModel.SEQTAB_SetMode(1, CFG_SEQTAB_Mode1);
+            vixCore.DriveModel.SEQTAB_SetMode(2, CFG_SEQTAB_Mode2);
 
             if (CFG_ControllerIsServo)
             {
@@ -544,8 +541,8 @@ namespace WelneZa
                 // gives mode 1 for sequence 1 and 0 for sequence 2.
                 if ((count >= 3)&&(sp[2].Length>=2))
                 {
-                    CFG_SEGTAB_Mode1 = CVT_StringToInt(sp[2].Substring(0, 1));
-                    CFG_SEGTAB_Mode2 = CVT_StringToInt(sp[2].Substring(1, 1));
+                    CFG_SEQTAB_Mode1 = CVT_StringToInt(sp[2].Substring(0, 1));
+                    CFG_SEQTAB_Mode2 = CVT_StringToInt(sp[2].Substring(1, 1));
                 }
 
                 return true;
