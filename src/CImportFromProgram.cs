@@ -301,7 +301,7 @@ namespace WelneZa
             {
                 if (s.StartsWith(findstr))
                 {
-                    line = s.ToString();
+                    line = s;
                     return n;
                 }
                 n++;
@@ -336,7 +336,7 @@ namespace WelneZa
                 }
                 if (s.StartsWith(findstr))
                 {
-                    line = s.ToString();
+                    line = s;
                     // Removes every occurrence of the prefix, not only the leading one, so "AA"
                     // followed by a value leaves just the value.
                     line = line.Replace(findstr,"");
@@ -487,12 +487,10 @@ namespace WelneZa
             }
 
             if(foundpos){
-                int ln = n;
-                string tmp;
-                string header = aProgram[ln++].ToString().Replace("\"","");
-                string comm = aProgram[ln++].ToString().Replace("\"", ""); 
-                string sect1 = aProgram[ln++].ToString().Replace("\"", ""); 
-                string sect2 = aProgram[ln++].ToString().Replace("\"", ""); 
+                string header = aProgram[n++].ToString().Replace("\"","");
+                string options = aProgram[n++].ToString().Replace("\"", ""); 
+                string limits = aProgram[n++].ToString().Replace("\"", ""); 
+                string defaults = aProgram[n++].ToString().Replace("\"", ""); 
                 
                 
                 sp = header.Split('*');
@@ -502,41 +500,41 @@ namespace WelneZa
                 // a seventh field gives the user unit, otherwise 1.
                 if (count < 6) return false; 
 
-                CFG_ActuatorID = CVT_StringToInt(sp[0].ToString());
-                CFG_GearID = CVT_StringToInt(sp[1].ToString());
-                CFG_MotorID = CVT_StringToInt(sp[2].ToString());
-                CFG_MotionModeID = CVT_StringToInt(sp[3].ToString());
-                CFG_SwitchID = CVT_StringToInt(sp[4].ToString());
-                CFG_HomingID = CVT_StringToInt(sp[5].ToString());
+                CFG_ActuatorID = CVT_StringToInt(sp[0]);
+                CFG_GearID = CVT_StringToInt(sp[1]);
+                CFG_MotorID = CVT_StringToInt(sp[2]);
+                CFG_MotionModeID = CVT_StringToInt(sp[3]);
+                CFG_SwitchID = CVT_StringToInt(sp[4]);
+                CFG_HomingID = CVT_StringToInt(sp[5]);
 
                 CFG_UserunitID = 1;
                 if (count>=7)
-                     CFG_UserunitID = CVT_StringToInt(sp[6].ToString());
+                     CFG_UserunitID = CVT_StringToInt(sp[6]);
 
-                sp = comm.Split('*');
+                sp = options.Split('*');
 
                 count = sp.Length;
                 if (count != 4) return false; 
-                CFG_BestellHub = CVT_StringToInt(sp[0].ToString()); 
-                CFG_Sicherheit = CVT_StringToInt(sp[1].ToString());
-                CFG_Drehrichtungsumkehr = CVT_StringToInt(sp[2].ToString());
-                CFG_HomingInvert = CVT_StringToInt(sp[3].ToString());
+                CFG_BestellHub = CVT_StringToInt(sp[0]); 
+                CFG_Sicherheit = CVT_StringToInt(sp[1]);
+                CFG_Drehrichtungsumkehr = CVT_StringToInt(sp[2]);
+                CFG_HomingInvert = CVT_StringToInt(sp[3]);
                 // In the file 1 means inverted; it is stored as -1, anything else as 1.
                 if (CFG_HomingInvert == 1) CFG_HomingInvert = -1; else CFG_HomingInvert = 1;
 
-                sp = sect1.Split('*');
+                sp = limits.Split('*');
                 count = sp.Length;
                 if (count != 3) return false; 
-                CFG_SoftwareLimitEm = CVT_StringToInt(sp[0].ToString());
-                CFG_SoftwareLimitEp = CVT_StringToInt(sp[1].ToString());
-                CFG_HomingOffset = CVT_StringToInt(sp[2].ToString());
+                CFG_SoftwareLimitEm = CVT_StringToInt(sp[0]);
+                CFG_SoftwareLimitEp = CVT_StringToInt(sp[1]);
+                CFG_HomingOffset = CVT_StringToInt(sp[2]);
 
-                sp = sect2.Split('*');
+                sp = defaults.Split('*');
                  count = sp.Length;
                 if (count < 1) return false; 
-                CFG_DefaultVelocity = CVT_StringToInt(sp[0].ToString());
+                CFG_DefaultVelocity = CVT_StringToInt(sp[0]);
                 if (count >= 2)
-                    CFG_DefaultAcceleration = CVT_StringToInt(sp[1].ToString());
+                    CFG_DefaultAcceleration = CVT_StringToInt(sp[1]);
                 // The third default field packs both sequence modes as single digits, e.g. "10"
                 // gives mode 1 for sequence 1 and 0 for sequence 2.
                 if ((count >= 3)&&(sp[2].Length>=2))
