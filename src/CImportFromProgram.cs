@@ -162,39 +162,37 @@ namespace WelneZa
         /// </summary>
         public bool InterpretProgram()
         {
-            bool retcode = false;
-
             // The section finders can also set ErrorCode themselves, but each failure here
             // overwrites it with the value of its own step.
             if (!I_FindMotorStr()) //Motor Sektion fehlt
             {
                 ErrorCode = 1;
-                return retcode;
+                return false;
             }
 
             if (!I_FindMetaData()) //GOTO(START) fehlt
             {
                 ErrorCode = 2;
-                return retcode;
+                return false;
             }
 
             if (!I_FindHomingStr()) //Home Sektion fehlt
             {
                 ErrorCode = 3;
-                return retcode;
+                return false;
             }
 
             if (!I_FindLimitStr()) //Limits Sektion fehlt
             {
                 ErrorCode = 4;
-                return retcode;
+                return false;
             }
 
             if (CFG_ControllerIsServo)
                 if (!I_FindGainStr()) //Gain Sektion fehlt
                 {
                     ErrorCode = 5;
-                    return retcode;
+                    return false;
                 }
 
             // The controller table is loaded and all settings reset before any value is applied,
@@ -282,9 +280,7 @@ namespace WelneZa
 
             // User unit is set last, after all tables are filled.
             vixCore.DriveModel.CFG_UserUnit = CFG_UserunitID;
-            retcode = true;
-
-            return retcode;
+            return true;
         }
 
         /// <summary>
@@ -357,7 +353,6 @@ namespace WelneZa
         private bool I_FindHomingStr()
         {
             string tmp;
-            int n;
 
             foreach (string s in aProgram)
             {
@@ -366,9 +361,7 @@ namespace WelneZa
                     tmp = s.Replace("HOME1(", "");
                     tmp = tmp.Replace(")", "");
                     HomeParams = tmp.Split(',');
-                    n = HomeParams.Length;
-                    if (n == 5) return true;
-                    else return false;
+                    return HomeParams.Length == 5;
                 }
             }
 
@@ -383,7 +376,6 @@ namespace WelneZa
          private bool I_FindMotorStr()
         {
             string tmp;
-            int n;
 
             foreach (string s in aProgram)
             {
@@ -392,17 +384,16 @@ namespace WelneZa
                     tmp = s.Replace("MOTOR(", "");
                     tmp = tmp.Replace(")", "");
                     MotorParams = tmp.Split(',');
-                    n = MotorParams.Length;
                     CFG_ControllerID = 0;
                     CFG_ControllerIsServo = false;
 
-                    if (n == 8)
+                    if (MotorParams.Length == 8)
                     {
                         CFG_ControllerID = 4;
                         CFG_ControllerIsServo = true;
                         return true;
                     }
-                    else if (n == 7)
+                    else if (MotorParams.Length == 7)
                     {
                         CFG_ControllerID = 5;
                         return true;
@@ -422,7 +413,6 @@ namespace WelneZa
         private bool I_FindGainStr()
         {
             string tmp;
-            int n;
 
             foreach (string s in aProgram)
             {
@@ -432,9 +422,7 @@ namespace WelneZa
                     tmp = tmp.Replace(")", "");
                     GainsParams = tmp.Split(',');
                     // Field order is FF, GI, GP, GV, FT, matching the gain getters above.
-                    n = GainsParams.Length; //gains(ff,GI,GP,GV,FT)
-                    if (n == 5) return true;
-                    else return false;
+                    return GainsParams.Length == 5; //gains(ff,GI,GP,GV,FT)
                 }
             }
 
@@ -445,7 +433,6 @@ namespace WelneZa
         private bool I_FindLimitStr()
         {
             string tmp;
-            int n; 
 
             foreach (string s in aProgram)
             {
@@ -454,9 +441,7 @@ namespace WelneZa
                     tmp = s.Replace("LIMITS(", "");
                     tmp = tmp.Replace(")","");
                     LimitsParams = tmp.Split(',');
-                    n = LimitsParams.Length; 
-                    if (n == 4) return true;
-                    else return false;
+                    return LimitsParams.Length == 4;
                 }
             }
                 
