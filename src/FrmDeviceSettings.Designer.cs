@@ -108,7 +108,7 @@ namespace WelneZa
             this.ShowInTaskbar = false;
             this.TabText = "Drive Setup";
             this.Text = "Drive Setup";
-            this.Load += new System.EventHandler(this.Wizard_Load);
+            this.Load += new System.EventHandler(this.FrmDeviceSettings_Load);
             this.VisibleChanged += new System.EventHandler(this.FrmDeviceSettings_VisibleChanged);
             this.splitContainer1.Panel1.ResumeLayout(false);
             this.splitContainer1.ResumeLayout(false);

@@ -67,7 +67,7 @@ namespace WelneZa
 
 
         
-        private void Wizard_Load(object sender, EventArgs e)
+        private void FrmDeviceSettings_Load(object sender, EventArgs e)
         {
             bmpSeldelio.BackgroundImage = vixCore.IMAGE_LoadFile(1);
         }

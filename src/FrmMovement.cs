@@ -306,12 +306,12 @@ namespace WelneZa
             lblMasterAccelerationHint.Text = sb2.ToString();
 		}
 
-		private void frmMovement_Load(object sender, EventArgs e)
+		private void FrmMovement_Load(object sender, EventArgs e)
 		{
 
 		}
 
-		private void listView1_SelectedIndexChanged(object sender, EventArgs e)
+		private void lv_SelectedIndexChanged(object sender, EventArgs e)
 		{
 
 		}
@@ -475,7 +475,7 @@ namespace WelneZa
 			this.lv.TabIndex = 3;
 			this.lv.UseCompatibleStateImageBehavior = false;
 			this.lv.View = View.Details;
-			this.lv.SelectedIndexChanged += new EventHandler(this.listView1_SelectedIndexChanged);
+			this.lv.SelectedIndexChanged += new EventHandler(this.lv_SelectedIndexChanged);
 			this.lv.DoubleClick += new EventHandler(this.lv_DoubleClick);
 			this.lv.KeyDown += new KeyEventHandler(this.lv_KeyDown);
 			// 
@@ -565,7 +565,7 @@ namespace WelneZa
 			this.TabText = "FrmMovement";
 			this.Text = "FrmMovement";
 			this.Activated += new EventHandler(this.FrmMovement_Activated);
-			this.Load += new EventHandler(this.frmMovement_Load);
+			this.Load += new EventHandler(this.FrmMovement_Load);
 			this.Enter += new EventHandler(this.FrmMovement_Enter);
 			this.gbxMovement.ResumeLayout(false);
 			this.gbxMovement.PerformLayout();

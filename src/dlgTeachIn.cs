@@ -54,7 +54,7 @@ namespace WelneZa
                                     " " + vixCore.MOV_GetVelocityStr(tbSpeed.Value);
         }
 
-        private void timer1_Tick(object sender, EventArgs e)
+        private void timerGUI_Tick(object sender, EventArgs e)
         {
             GUI_ShowOnlineStatus();
         }
@@ -185,7 +185,7 @@ namespace WelneZa
             GUI_ShowTeachInSpeed();
         }
 
-        private void btnJogMinus_Click(object sender, EventArgs e)
+        private void btnHoming_Click(object sender, EventArgs e)
         {
 
         }
@@ -300,7 +300,7 @@ namespace WelneZa
             this.btnHoming.TabIndex = 3;
             this.btnHoming.Text = "Homing..";
             this.btnHoming.UseVisualStyleBackColor = true;
-            this.btnHoming.Click += new System.EventHandler(this.btnJogMinus_Click);
+            this.btnHoming.Click += new System.EventHandler(this.btnHoming_Click);
             this.btnHoming.MouseDown += new System.Windows.Forms.MouseEventHandler(this.btnHoming_MouseDown);
             this.btnHoming.MouseUp += new System.Windows.Forms.MouseEventHandler(this.btnHoming_MouseUp);
             // 
@@ -338,7 +338,7 @@ namespace WelneZa
             // timerGUI
             // 
             this.timerGUI.Interval = 200;
-            this.timerGUI.Tick += new System.EventHandler(this.timer1_Tick);
+            this.timerGUI.Tick += new System.EventHandler(this.timerGUI_Tick);
             // 
             // dlgTeachIn
             // 
