@@ -271,20 +271,20 @@ namespace WelneZa
 			if (MotionMode == 2) this.GUI_BuildSequenceMode();	  // Sequenz
 			if (MotionMode == 3) this.GUI_BuildABPositionierungMode(); // Pneumatic
 
-            int type;
+            int hintid;
             if (this.bCanNotReachMasterVelocity == true)
             {
                 lblMasterVelocityHint.BackColor = Color.Yellow;
-                type = 50210;
+                hintid = 50210;
             }
             else
             {
                 lblMasterVelocityHint.BackColor = this.BackColor;
-                type = 50200;
+                hintid = 50200;
             }
             StringBuilder sb = new StringBuilder();
             // The hint text takes the value and unit of variable 601 as its two format arguments.
-            sb.AppendFormat(vixCore.DB_GetGuiStr(type),
+            sb.AppendFormat(vixCore.DB_GetGuiStr(hintid),
                 vixCore.DriveModel.CFG_GetVarValueStr(601),
                 vixCore.DriveModel.CFG_GetVarUnitStr(601));
             lblMasterVelocityHint.Text = sb.ToString();
@@ -292,15 +292,15 @@ namespace WelneZa
             if (this.bCanNotReachMasterAcceleration == true)
             {
                 lblMasterAccelerationHint.BackColor = Color.Yellow;
-                type = 50310;
+                hintid = 50310;
             }
             else
             {
                 lblMasterAccelerationHint.BackColor = this.BackColor;
-                type = 50300;
+                hintid = 50300;
             }
             StringBuilder sb2 = new StringBuilder();
-            sb2.AppendFormat(vixCore.DB_GetGuiStr(type),
+            sb2.AppendFormat(vixCore.DB_GetGuiStr(hintid),
                 vixCore.DriveModel.CFG_GetVarValueStr(602),
                 vixCore.DriveModel.CFG_GetVarUnitStr(602));
             lblMasterAccelerationHint.Text = sb2.ToString();

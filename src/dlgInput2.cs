@@ -30,7 +30,7 @@ namespace WelneZa
         private System.Windows.Forms.Label lblSicherheitInch;
         private System.Windows.Forms.Label lblVerfahrWegInch;
         private int ID;
-        private CVarData vd1,vd2;
+        private CVarData vdOrderStroke, vdSafety;
         private string UnitStr;
         
  
@@ -51,7 +51,7 @@ namespace WelneZa
             bmp.Image = this.vixCore.IMAGE_LoadFile(403);
             this.Text =  vixCore.DB_GetGuiStr(20419) + ": " +  vixCore.DriveModel.CFG_ActuatorName;
 
-            vd1 = vixCore.DriveModel.CFG_GetVarDataFromDB(403);
+            vdOrderStroke = vixCore.DriveModel.CFG_GetVarDataFromDB(403);
             UnitStr = vixCore.DriveModel.CFG_UserUnitStr;
 
             // eingabe mm fuer bestellhub anzeigen
@@ -61,18 +61,18 @@ namespace WelneZa
             StringBuilder sb = new StringBuilder();
             sb.AppendFormat("{0}: {1}..{2}", 
                          vixCore.DB_GetVarName(403), 
-                         vd1.MinValue, 
-                         vd1.MaxValue);
+                         vdOrderStroke.MinValue, 
+                         vdOrderStroke.MaxValue);
 
 
             lblHint2.Text = vixCore.DB_GetGuiStr(50112);
             lblOrderStroke.Text = sb.ToString();
-            // Setting the text can raise edtOrderstroke_TextChanged, so vd1 must already be
-            // loaded. The safety box is still empty at that point.
-            edtOrderstroke.Text = vd1.OldValue;
+            // Setting the text can raise edtOrderstroke_TextChanged, so vdOrderStroke must already
+            // be loaded. The safety box is still empty at that point.
+            edtOrderstroke.Text = vdOrderStroke.OldValue;
 
-            vd2 = vixCore.DriveModel.CFG_GetVarDataFromDB(404);
-            edtSafety.Text = vd2.OldValue;
+            vdSafety = vixCore.DriveModel.CFG_GetVarDataFromDB(404);
+            edtSafety.Text = vdSafety.OldValue;
 
             // Runs once more now that both boxes are filled.
             CalcTravel();
@@ -162,7 +162,7 @@ namespace WelneZa
 
             // Only the order stroke is checked against its stored range here. The safety value is
             // limited by its lower limit 0 and by the travel check below.
-            if (vd1.dMinValue > bh || vd1.dMaxValue < bh)
+            if (vdOrderStroke.dMinValue > bh || vdOrderStroke.dMaxValue < bh)
             {
                 valid = false;
                 this.edtOrderstroke.BackColor = Color.Yellow;

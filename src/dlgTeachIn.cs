@@ -95,10 +95,9 @@ namespace WelneZa
                     this.Close();
                     return;
                 }
-                int PT;
                 // Position and label update only when ONLINE_PT parses as an int. Otherwise both
                 // keep their previous values.
-                if (int.TryParse(vixCore.ONLINE_PT, out PT))
+                if (int.TryParse(vixCore.ONLINE_PT, out _))
                 {
                     PositionMM = vixCore.DriveModel.CVT_PT_ToSmmDBL(vixCore.ONLINE_PT);
                     if (homing)
