@@ -123,7 +123,7 @@ namespace WelneZa
             treeProject.SelectedNode = GUI_AddTreeNode(20100, 1);
             GUI_AddTreeNode(20200, 2);
             GUI_AddTreeNode(20300, 3);
-            GUI_AddTreeNode(20410, 4);
+            GUI_AddTreeNode(20410, (int)PanelID.ucActuator);
             GUI_AddTreeNode(20420, 5);
             GUI_AddTreeNode(20430, 6);
             GUI_AddTreeNode(20440, 7);
@@ -185,7 +185,7 @@ namespace WelneZa
 
         private bool GUI_pnlActuatorIsSelected()
         {
-            if (IsNotSelected(4))
+            if (IsNotSelected((int)PanelID.ucActuator))
                 return false;
 
             GUI_SelectPNL(vixCore.pnlActuator);
@@ -349,7 +349,7 @@ namespace WelneZa
                 return;
             }
 
-            if (id == 4)
+            if (id == (int)PanelID.ucActuator)
             {
                 vixCore.WIZ_SelectActuator();
                 return;
